@@ -7,7 +7,7 @@ namespace mx_relay_ctl.Tests
 {
     public class ProgramTests
     {
-        // Each test keeps the relay states in a state file of its own.
+        // Each test keeps the stand-in board's relay states in a state file of its own.
         readonly string stateFile = Path.GetTempFileName();
 
         string Run(params string[] args)
@@ -25,6 +25,20 @@ namespace mx_relay_ctl.Tests
             var output = process.StandardOutput.ReadToEnd();
             process.WaitForExit();
             return output + error.Result;
+        }
+
+        [Fact]
+        public void SetRelayIsReadBackInALaterRun()
+        {
+            Assert.Equal("Relay index 2 data: 1\n", Run("-i", "2", "-m", "1"));
+            Assert.Equal("Relay index 2 data: 1\n", Run("-i", "2"));
+        }
+
+        [Fact]
+        public void RelayOutsideTheBoardFails()
+        {
+            Assert.Equal("Failed to set Relay index 9 value.\n", Run("-i", "9", "-m", "1"));
+            Assert.Equal("", Run("-i", "9"));
         }
 
         [Fact]
